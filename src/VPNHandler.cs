@@ -1,0 +1,185 @@
+using System;
+using System.Text.RegularExpressions;
+using System.IO;
+using Microsoft.Win32;
+
+namespace CyreZo
+{
+	public class VPNHandler
+	{
+        private BugsHandler logHandler;
+		private static readonly VPNHandler instance= new VPNHandler();
+		
+		public static VPNHandler Instance
+		{
+			get 
+			{
+				return instance;
+			}
+		}
+		public VPNHandler()
+		{
+			logHandler=BugsHandler.Instance;
+		}
+
+		public RasConnData selectDefault()
+		{
+			RasConnData objSelectedRASConnData = new RasConnData();
+			RasConnData[] data;
+			// Unlike SelectDefaultVPN, this reads the Windows AutoDial default instead of the
+			// plug-in's own saved choice.
+			RegistryKey rk=Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\RAS AutoDial\Default");
+			if(rk!=null && rk.GetValue("DefaultInternet")!=null)
+			{
+				defaultVPN=rk.GetValue("DefaultInternet").ToString();
+				data=GetVPNData();
+				for(int cnt=0;cnt <data.Length;cnt++)
+				{
+					if(data[cnt].ConnectionName==defaultVPN)
+						objSelectedRASConnData=data[cnt];
+				}
+			}
+			else
+			{
+				// With no default, the message text is returned as ConnectionName, so callers
+				// cannot tell it apart from a real name by type.
+				defaultVPN="No Default VPN is found. Click on Configure to set the default VPN";
+				objSelectedRASConnData.ConnectionName=defaultVPN;
+				objSelectedRASConnData.DeviceName="";
+			}
+			return objSelectedRASConnData;
+		}
+		public RasConnData SelectDefaultVPN()
+		{
+			RasConnData objSelectedRASConnData = new RasConnData();
+			RasConnData[] data;
+			RegistryKey rk=Registry.CurrentUser.OpenSubKey(@"Software\CyreZo");
+			if(rk!=null && rk.GetValue("VPNDefault")!=null)
+			{
+				defaultVPN=rk.GetValue("VPNDefault").ToString();
+				data=GetVPNData();
+				// No break, so when names repeat the last match wins.
+				for(int cnt=0;cnt <data.Length;cnt++)
+				{
+					if(data[cnt].ConnectionName==defaultVPN)
+						objSelectedRASConnData=data[cnt];
+				}
+			}
+			else
+			{
+				defaultVPN="No Default VPN is found. Click on Configure to set the default VPN";
+				objSelectedRASConnData.ConnectionName=defaultVPN;
+				objSelectedRASConnData.DeviceName="";
+			}
+			return objSelectedRASConnData;
+		}
+		
+		private string phoneBook;
+		private TextReader reader;
+		private string defaultVPN;
+		public RasConnData[] GetVPNData()
+		{			
+			string phoneBookAllUser,phoneBookPrivate;
+			int intexternalvpn=0;
+			phoneBookAllUser=phoneBookPrivate=string.Empty;
+			string[] KeyValuePairs;
+			// A single empty slot is returned when the all-users phonebook is empty or unreadable,
+			// even if the per-user one has entries.
+			RasConnData[] ConnData = new RasConnData[1];
+			try
+			{
+				try
+				{
+					phoneBook = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Microsoft\Network\Connections\Pbk"), @"rasphone") + ".pbk";
+					reader = new StreamReader(phoneBook);
+					phoneBookAllUser = reader.ReadToEnd();
+					reader.Close();
+					// Section brackets become "!!" so the combined text splits into one piece per
+					// entry; the closing "]" stays for TransformData to strip.
+					phoneBookAllUser = phoneBookAllUser.Replace("[","!!");
+				}
+				catch (Exception ex)
+				{
+					this.logHandler.Log(ex,"CyreZo");
+				}
+				try
+				{
+					phoneBook = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Microsoft\Network\Connections\Pbk"), @"rasphone") + ".pbk";
+					reader = new StreamReader(phoneBook);
+					phoneBookPrivate = reader.ReadToEnd();
+					reader.Close();
+					phoneBookPrivate = phoneBookPrivate.Replace("[","!!");
+				}
+				catch (Exception ex)
+				{
+					this.logHandler.Log(ex,"CyreZo");
+				}
+			
+				string entire = phoneBookAllUser + phoneBookPrivate;
+				if(phoneBookAllUser.Length>0)
+				{
+					KeyValuePairs = Regex.Split(entire, "!!");
+					intexternalvpn=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData.Count;
+					
+					// Sized as split pieces plus external clients; the empty first piece and the
+					// trailing slots stay default and are later skipped for having null names.
+					ConnData = new RasConnData[KeyValuePairs.Length+intexternalvpn];//to adding external vpn data in the same array
+					TransformData(ref ConnData,entire);
+				}
+			}
+			catch (Exception ex)
+			{
+				this.logHandler.Log(ex,"CyreZo");
+			}
+			return ConnData;
+		}
+		private void TransformData(ref RasConnData[] ConnData,string input)
+		{
+			string[] KeyValuePairs,tmpConnData;
+			int cnt = 0;
+			KeyValuePairs = Regex.Split(input, "!!");
+			foreach(string KeyValuePair in KeyValuePairs)	
+			{
+				if(KeyValuePair.Length>0)
+				{
+					tmpConnData = Regex.Split(KeyValuePair, "\r\n");
+					foreach(string data in tmpConnData)	
+					{
+						// Any line containing "]" is taken as the entry name, with the bracket
+						// removed.
+						if(data.IndexOf("]")>=0)
+						{
+							string ConName = data.Replace("]","");
+							ConnData[cnt].ConnectionName = ConName;													
+						}
+						if(data.IndexOf("DEVICE")>=0)
+						{
+							// Only the word DEVICE is removed, so the stored value keeps the "="
+							// in front, for example "=vpn".
+							string DeviceName = data.Replace("DEVICE","");
+							ConnData[cnt].DeviceName = DeviceName;
+						}
+						if(data.IndexOf("PhoneNumber")>=0)
+						{
+							string PhoneNumber = data.Replace("PhoneNumber=","");
+							ConnData[cnt].PhoneNumber = PhoneNumber;
+						}
+						ConnData[cnt].Password="";
+						ConnData[cnt].conType=VPNConnectionType.libras;
+					}
+					cnt++;
+				}				
+			}
+			for(int count=0;count<GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData.Count;count++)
+			{
+				// External entries start at cnt+1, leaving one default slot after the phonebook
+				// entries; the array's spare slot from the empty first split piece keeps the last
+				// index in range.
+				ConnData[cnt+1+count].ConnectionName=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData[count].ConnectionName;
+				ConnData[cnt+1+count].DeviceName=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData[count].ExePath;
+				ConnData[cnt+1+count].conType=VPNConnectionType.External;
+				ConnData[cnt+1+count].PhoneNumber="";	
+			}
+		}
+	}
+}
