@@ -83,8 +83,7 @@ namespace CyreZo
 			int intexternalvpn=0;
 			phoneBookAllUser=phoneBookPrivate=string.Empty;
 			string[] KeyValuePairs;
-			// A single empty slot is returned when the all-users phonebook is empty or unreadable,
-			// even if the per-user one has entries.
+			// A single empty slot is returned when both phonebooks are empty or unreadable.
 			RasConnData[] ConnData = new RasConnData[1];
 			try
 			{
@@ -116,7 +115,7 @@ namespace CyreZo
 				}
 			
 				string entire = phoneBookAllUser + phoneBookPrivate;
-				if(phoneBookAllUser.Length>0)
+				if(entire.Length>0)
 				{
 					KeyValuePairs = Regex.Split(entire, "!!");
 					intexternalvpn=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData.Count;

@@ -14,6 +14,7 @@ namespace CyreZo
 	/// clients.
 	/// </summary>
 	public enum VPNConnectionType{libras=1,External=2};
+	public enum VPNQueryEnums{SELECT_DEFAULT,LIST,INSTALL_PATH,CONNECTION_STATUS};
 	/// <summary>
 	/// Value type, so a default instance has null strings and callers test ConnectionName to tell
 	/// whether anything was chosen.
@@ -24,6 +25,7 @@ namespace CyreZo
 		public string DeviceName;           //Name of the associated RAS Client
 		public string PhoneNumber;          //Phone number 
 		public string Password;             //Associated password
+		public string Domain;
 		public VPNConnectionType conType;            
 		
 	}
@@ -84,9 +86,8 @@ namespace CyreZo
 							// The controller is cast to Form as the owner; a non-Form controller
 							// throws and is logged.
 							objForm.ShowDialog((Form)vpnPluginController);
-							// Compared with "" rather than null, so a cancelled dialog, which
-							// leaves null, still returns an array that holds an empty struct.
-							if(objRasConnData.ConnectionName!="")
+							// A cancelled dialog leaves ConnectionName null, and null is returned.
+							if(objRasConnData.ConnectionName!=null)
 							{
 								objReturn=new object[]{objRasConnData};
 							}

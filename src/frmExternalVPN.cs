@@ -16,8 +16,8 @@ namespace CyreZo
 		private System.Windows.Forms.OpenFileDialog dlgOpenFile;
 		private System.Windows.Forms.Label lblDialerPath;
 		private System.Windows.Forms.TextBox txtVPNExe;
-		private MelsatiaLib.RasConnData[] externalvpndata;
-		private MelsatiaLib.RasConnData[] data;
+		private RasConnData[] externalvpndata;
+		private RasConnData[] data;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -26,7 +26,7 @@ namespace CyreZo
 		/// <summary>
 		/// rasdata must not be null, because Ok reads its Length.
 		/// </summary>
-		public frmExternalVPN(MelsatiaLib.RasConnData[] rasdata)
+		public frmExternalVPN(RasConnData[] rasdata)
 		{
 			InitializeComponent();
 			data=rasdata;
@@ -199,12 +199,12 @@ namespace CyreZo
 				// Builds a new array one slot longer than the one passed in, so the caller's array
 				// is never changed; the new entry always goes in the last slot, index data.Length.
 				// With 3 existing entries the array has 4 and the new one sits at index 3.
-				this.externalvpndata=new MelsatiaLib.RasConnData[data.Length+1];
+				this.externalvpndata=new RasConnData[data.Length+1];
 				data.CopyTo(externalvpndata,0);
 				// For an external connection the dialer's file path is stored in DeviceName; phone
 				// number and domain are set empty.
 				externalvpndata[data.Length].ConnectionName=txtConnectionName.Text;
-				externalvpndata[data.Length].conType=MelsatiaLib.VPNConnectionType.External;
+				externalvpndata[data.Length].conType=VPNConnectionType.External;
 				externalvpndata[data.Length].DeviceName=this.txtVPNExe.Text;
 				externalvpndata[data.Length].PhoneNumber="";
 				externalvpndata[data.Length].Domain="";

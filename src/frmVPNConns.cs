@@ -6,6 +6,7 @@ using System.Data;
 using Microsoft.Win32;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win;
+using MelsatiaGUILib;
 
 namespace CyreZo
 {
