@@ -37,8 +37,8 @@ namespace CyreZo.Tests
 		public VPNTests()
 		{
 			savedFiles = Files.Select(f => File.Exists(f) ? File.ReadAllText(f) : null).ToArray();
-			savedDefault = Registry.GetValue(@"HKEY_CURRENT_USER\" + PluginKey, "VPNDefault", null);
-			savedAutoDial = Registry.GetValue(@"HKEY_CURRENT_USER\" + AutoDialKey, "DefaultInternet", null);
+			savedDefault = GetValue(PluginKey, "VPNDefault");
+			savedAutoDial = GetValue(AutoDialKey, "DefaultInternet");
 			SetValue(PluginKey, "VPNDefault", null);
 			SetValue(AutoDialKey, "DefaultInternet", null);
 			WriteBooks(AllUsersBook, PerUserBook);
@@ -78,6 +78,12 @@ namespace CyreZo.Tests
 		{
 			WriteFile(Books[0], allUsers);
 			WriteFile(Books[1], perUser);
+		}
+
+		static object GetValue(string key, string name)
+		{
+			using(RegistryKey rk = Registry.CurrentUser.CreateSubKey(key))
+				return rk.GetValue(name);
 		}
 
 		static void SetValue(string key, string name, object value)
@@ -230,7 +236,7 @@ namespace CyreZo.Tests
 				Field<MenuItem>(form, "menuItemDefault").PerformClick();
 				form.Close();
 			});
-			Assert.Equal("HomeVPN", Registry.GetValue(@"HKEY_CURRENT_USER\" + AutoDialKey, "DefaultInternet", null));
+			Assert.Equal("HomeVPN", GetValue(AutoDialKey, "DefaultInternet"));
 			Assert.Equal("HomeVPN", VPNHandler.Instance.selectDefault().ConnectionName);
 		}
 
