@@ -102,7 +102,10 @@ namespace CyreZo.Tests
 			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
-		/// <summary>Runs act on the first open form that matches, once it shows, while the caller's modal dialog runs.</summary>
+		static Exception failure;
+
+		/// <summary>Runs act on the first open form that matches, once it shows, while the caller's modal
+		/// dialog runs; a failure closes that form and is thrown when LIST returns.</summary>
 		static void When<T>(Action<T> act, Func<T, bool> match = null) where T : Form
 		{
 			Timer timer = new Timer { Interval = 100 };
@@ -112,7 +115,15 @@ namespace CyreZo.Tests
 				if(form != null)
 				{
 					timer.Dispose();
-					act(form);
+					try
+					{
+						act(form);
+					}
+					catch(Exception ex)
+					{
+						failure = ex;
+						form.Close();
+					}
 				}
 			};
 			timer.Start();
@@ -120,8 +131,12 @@ namespace CyreZo.Tests
 
 		object[] List(Action<frmVPNConns> drive)
 		{
+			failure = null;
 			When(drive);
-			return vpn.PerformAct(VPN.ACTCODE, new object[] { "LIST" });
+			object[] answer = vpn.PerformAct(VPN.ACTCODE, new object[] { "LIST" });
+			if(failure != null)
+				throw failure;
+			return answer;
 		}
 
 		static DataTable Table(frmVPNConns form)
