@@ -50,7 +50,6 @@ namespace Infragistics.Win.UltraWinGrid
 
 	public class UltraGridColumn
 	{
-		public string Key;
 		public bool AutoEdit;
 		public Activation CellActivation;
 		public ColumnHeader Header = new ColumnHeader();
@@ -58,18 +57,15 @@ namespace Infragistics.Win.UltraWinGrid
 
 		public UltraGridColumn(string key)
 		{
-			Key = key;
 		}
 	}
 
 	public class UltraGridBand
 	{
-		public string Key;
 		public ArrayList Columns = new ArrayList();
 
 		public UltraGridBand(string key, int parentIndex)
 		{
-			Key = key;
 		}
 	}
 
