@@ -25,7 +25,7 @@ namespace CyreZo.Tests
 		static readonly string[] Books = {
 			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Microsoft", "Network", "Connections", "Pbk", "rasphone.pbk"),
 			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Microsoft", "Network", "Connections", "Pbk", "rasphone.pbk")};
-		static readonly string StoredData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CyreZo", "CriticalData.xml");
+		static readonly string StoredData = GUIFuncLib.DataHandler.FileName;
 		static readonly string[] Files = Books.Concat(new[] { StoredData }).ToArray();
 
 		readonly string[] savedFiles;
