@@ -47,6 +47,8 @@ namespace CyreZo
 				objSelectedRASConnData.ConnectionName=defaultVPN;
 				objSelectedRASConnData.DeviceName="";
 			}
+			if(rk!=null)
+				rk.Close();
 			return objSelectedRASConnData;
 		}
 		public RasConnData SelectDefaultVPN()
@@ -71,6 +73,8 @@ namespace CyreZo
 				objSelectedRASConnData.ConnectionName=defaultVPN;
 				objSelectedRASConnData.DeviceName="";
 			}
+			if(rk!=null)
+				rk.Close();
 			return objSelectedRASConnData;
 		}
 		
@@ -120,9 +124,10 @@ namespace CyreZo
 					KeyValuePairs = Regex.Split(entire, "!!");
 					intexternalvpn=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData.Count;
 					
-					// Sized as split pieces plus external clients; the empty first piece and the
-					// trailing slots stay default and are later skipped for having null names.
-					ConnData = new RasConnData[KeyValuePairs.Length+intexternalvpn];//to adding external vpn data in the same array
+					// Sized as split pieces, one spare slot and external clients; the piece before the
+					// first section and the trailing slots stay default and are later skipped for
+					// having null names.
+					ConnData = new RasConnData[KeyValuePairs.Length+1+intexternalvpn];//to adding external vpn data in the same array
 					TransformData(ref ConnData,entire);
 				}
 			}
@@ -153,9 +158,7 @@ namespace CyreZo
 						}
 						if(data.IndexOf("DEVICE")>=0)
 						{
-							// Only the word DEVICE is removed, so the stored value keeps the "="
-							// in front, for example "=vpn".
-							string DeviceName = data.Replace("DEVICE","");
+							string DeviceName = data.Replace("DEVICE=","");
 							ConnData[cnt].DeviceName = DeviceName;
 						}
 						if(data.IndexOf("PhoneNumber")>=0)
@@ -172,8 +175,8 @@ namespace CyreZo
 			for(int count=0;count<GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData.Count;count++)
 			{
 				// External entries start at cnt+1, leaving one default slot after the phonebook
-				// entries; the array's spare slot from the empty first split piece keeps the last
-				// index in range.
+				// entries; the array's spare slot keeps the last index in range even when text
+				// before the first section was counted as a piece.
 				ConnData[cnt+1+count].ConnectionName=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData[count].ConnectionName;
 				ConnData[cnt+1+count].DeviceName=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData[count].ExePath;
 				ConnData[cnt+1+count].conType=VPNConnectionType.External;

@@ -86,6 +86,7 @@ namespace CyreZo
 							// The controller is cast to Form as the owner; a non-Form controller
 							// throws and is logged.
 							objForm.ShowDialog((Form)vpnPluginController);
+							objForm.Dispose();
 							// A cancelled dialog leaves ConnectionName null, and null is returned.
 							if(objRasConnData.ConnectionName!=null)
 							{

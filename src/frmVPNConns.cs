@@ -266,6 +266,7 @@ namespace CyreZo
 					RegistryKey CSKey=Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\RAS AutoDial\Default");
 					if(CSKey.GetValue("DefaultInternet")!=null)
 						strDefaultVPN=CSKey.GetValue("DefaultInternet").ToString();
+					CSKey.Close();
 				}
 				catch(Exception ex)
 				{
@@ -277,7 +278,7 @@ namespace CyreZo
 					// Entries without a name are skipped, as are padding slots in the array that
 					// were never filled.
 					if(rasData.ConnectionName!=null)
-						if(rasData.DeviceName.ToLower().IndexOf("vpn")>0 || rasData.conType==VPNConnectionType.External)
+						if(rasData.DeviceName.ToLower().IndexOf("vpn")>=0 || rasData.conType==VPNConnectionType.External)
 					{
 						row=dt.NewRow();
 						row["Connection Name"]=rasData.ConnectionName;
@@ -384,10 +385,12 @@ namespace CyreZo
 		{
 			try
 			{
-				// This writes the Windows AutoDial default, the value CreateGridSource marks; if
-				// the key does not exist, regKey is null and the error is only logged.
+				// This writes the Windows AutoDial default, the value CreateGridSource marks, only
+				// when the right-click hit a row; if the key does not exist, regKey is null and the
+				// error is only logged.
 				RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\RAS AutoDial\Default", true);
-				regKey.SetValue("DefaultInternet",m_contextVPNName);
+				if(m_contextVPNName!=string.Empty)
+					regKey.SetValue("DefaultInternet",m_contextVPNName);
 				regKey.Close();
 			}
 			catch(Exception ex)
@@ -404,7 +407,7 @@ namespace CyreZo
 				RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"Software\CyreZo",true);
 				if(regKey==null)
 				{
-					Registry.CurrentUser.CreateSubKey(@"Software\CyreZo");
+					Registry.CurrentUser.CreateSubKey(@"Software\CyreZo").Close();
 					regKey = Registry.CurrentUser.OpenSubKey(@"Software\CyreZo",true);
 				}
 				regKey.SetValue("VPNDefault",strName);

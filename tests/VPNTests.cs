@@ -189,7 +189,7 @@ namespace CyreZo.Tests
 			SetValue(PluginKey, "VPNDefault", "HomeVPN");
 			RasConnData data = SelectDefault();
 			Assert.Equal("HomeVPN", data.ConnectionName);
-			Assert.Equal("=vpn", data.DeviceName);
+			Assert.Equal("vpn", data.DeviceName);
 			Assert.Equal("home.example", data.PhoneNumber);
 			Assert.Equal(VPNConnectionType.libras, data.conType);
 		}
@@ -197,10 +197,11 @@ namespace CyreZo.Tests
 		[Fact]
 		public void GetVPNDataReadsBothPhonebooksAndTheStoredClients()
 		{
+			WriteBooks("\r\n" + AllUsersBook, PerUserBook);
 			Clients.Add(new MelsatiaLib.ExternalVPN { ConnectionName = "TestClient", ExePath = "/opt/dialer" });
 			RasConnData[] data = VPNHandler.Instance.GetVPNData().Where(d => d.ConnectionName != null).ToArray();
 			Assert.Equal(new[] { "OfficeVPN", "Dialup", "HomeVPN", "TestClient" }, data.Select(d => d.ConnectionName));
-			Assert.Equal("=modem", data[1].DeviceName);
+			Assert.Equal("modem", data[1].DeviceName);
 			Assert.Equal(VPNConnectionType.External, data[3].conType);
 			Assert.Equal("/opt/dialer", data[3].DeviceName);
 		}
@@ -246,9 +247,13 @@ namespace CyreZo.Tests
 			{
 				ZMAdvanceDataGrid grid = Field<ZMAdvanceDataGrid>(form, "zmAdvanceDataGrid1");
 				System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(0, 1, false);
-				typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
-					.Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + 5, cell.Y + 5, 0) });
-				Field<MenuItem>(form, "menuItemDefault").PerformClick();
+				// On the second row, then below all rows, which must leave the default alone.
+				foreach(int y in new[] { cell.Y + 5, grid.Height - 5 })
+				{
+					typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + 5, y, 0) });
+					Field<MenuItem>(form, "menuItemDefault").PerformClick();
+				}
 				form.Close();
 			});
 			Assert.Equal("HomeVPN", GetValue(AutoDialKey, "DefaultInternet"));
