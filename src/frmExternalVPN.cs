@@ -8,7 +8,7 @@ namespace CyreZo
 	public class frmExternalVPN : MelsatiaGUILib.RoundForm
 	{
 		private flexInfoArcCaption flexInfoArcCaption1;
-		private ImgButton ingButtonOk;
+		private ImgButton imgButtonOk;
 		private ImgButton imgButtonCancel;
 		private System.Windows.Forms.TextBox txtConnectionName;
 		private System.Windows.Forms.Label lblConName;
@@ -32,11 +32,11 @@ namespace CyreZo
 			data=rasdata;
 			GUIFuncLib.initDialogImages(this,true);			
 			GUIFuncLib.initImgButton28(this.imgButtonExeFilePath);
-			GUIFuncLib.initImgButton28(this.ingButtonOk);
+			GUIFuncLib.initImgButton28(this.imgButtonOk);
 			GUIFuncLib.initImgButton28(this.imgButtonCancel);
 			this.lblConName.Font=this.txtConnectionName.Font=this.lblDialerPath.Font=this.txtVPNExe.Font=GUIFuncLib.ActiveSkin.FONTS_DATA;
 			this.imgButtonExeFilePath.Caption="Select &Dialer";
-			this.ingButtonOk.Caption="&Ok";
+			this.imgButtonOk.Caption="&Ok";
 			this.imgButtonCancel.Caption="&Cancel";
 			this.Icon=GUIFuncLib.ActiveSkin.IMAGES_ICON;
 		}
@@ -68,7 +68,7 @@ namespace CyreZo
 			this.txtVPNExe = new System.Windows.Forms.TextBox();
 			this.lblConName = new System.Windows.Forms.Label();
 			this.txtConnectionName = new System.Windows.Forms.TextBox();
-			this.ingButtonOk = new CyreZo.ImgButton();
+			this.imgButtonOk = new CyreZo.ImgButton();
 			this.imgButtonExeFilePath = new CyreZo.ImgButton();
 			this.imgButtonCancel = new CyreZo.ImgButton();
 			this.dlgOpenFile = new System.Windows.Forms.OpenFileDialog();
@@ -122,20 +122,20 @@ namespace CyreZo
 			this.txtConnectionName.TabIndex = 0;
 			this.txtConnectionName.Text = "";
 			// 
-			// ingButtonOk
+			// imgButtonOk
 			// 
-			this.ingButtonOk.AutoSize = false;
-			this.ingButtonOk.Caption = "";
-			this.ingButtonOk.CaptionAlignment = false;
-			this.ingButtonOk.CaptionAtBottom = false;
-			this.ingButtonOk.ImageOff = ((System.Drawing.Image)(null));
-			this.ingButtonOk.ImageOn = ((System.Drawing.Image)(null));
-			this.ingButtonOk.Location = new System.Drawing.Point(181, 128);
-			this.ingButtonOk.Name = "ingButtonOk";
-			this.ingButtonOk.ShowFocusRect = false;
-			this.ingButtonOk.Size = new System.Drawing.Size(90, 32);
-			this.ingButtonOk.TabIndex = 2;
-			this.ingButtonOk.Click += new System.EventHandler(this.ingButtonOk_Click);
+			this.imgButtonOk.AutoSize = false;
+			this.imgButtonOk.Caption = "";
+			this.imgButtonOk.CaptionAlignment = false;
+			this.imgButtonOk.CaptionAtBottom = false;
+			this.imgButtonOk.ImageOff = ((System.Drawing.Image)(null));
+			this.imgButtonOk.ImageOn = ((System.Drawing.Image)(null));
+			this.imgButtonOk.Location = new System.Drawing.Point(181, 128);
+			this.imgButtonOk.Name = "imgButtonOk";
+			this.imgButtonOk.ShowFocusRect = false;
+			this.imgButtonOk.Size = new System.Drawing.Size(90, 32);
+			this.imgButtonOk.TabIndex = 2;
+			this.imgButtonOk.Click += new System.EventHandler(this.imgButtonOk_Click);
 			// 
 			// imgButtonExeFilePath
 			// 
@@ -178,7 +178,7 @@ namespace CyreZo
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(400, 168);
 			this.Controls.Add(this.imgButtonExeFilePath);
-			this.Controls.Add(this.ingButtonOk);
+			this.Controls.Add(this.imgButtonOk);
 			this.Controls.Add(this.imgButtonCancel);
 			this.Controls.Add(this.flexInfoArcCaption1);
 			this.Location = new System.Drawing.Point(0, 0);
@@ -192,7 +192,7 @@ namespace CyreZo
 		}
 		#endregion
 
-		private void ingButtonOk_Click(object sender, System.EventArgs e)
+		private void imgButtonOk_Click(object sender, System.EventArgs e)
 		{
 			if(ValidateForm())
 			{

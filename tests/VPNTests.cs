@@ -270,7 +270,7 @@ namespace CyreZo.Tests
 				{
 					When<Form>(message => message.Close(), message => message.GetType().Assembly == typeof(Form).Assembly);
 				}
-				Field<ImgButton>(dialog, "ingButtonOk").PerformClick();
+				Field<ImgButton>(dialog, "imgButtonOk").PerformClick();
 				dialog.Close();
 			});
 			Field<ImgButton>(form, "btnExternalVPN").PerformClick();
