@@ -84,9 +84,9 @@ namespace CyreZo
 		public RasConnData[] GetVPNData()
 		{			
 			string phoneBookAllUser,phoneBookPrivate;
-			int intexternalvpn=0;
+			int externalVPNCount=0;
 			phoneBookAllUser=phoneBookPrivate=string.Empty;
-			string[] KeyValuePairs;
+			string[] Entries;
 			// A single empty slot is returned when both phonebooks are empty or unreadable.
 			RasConnData[] ConnData = new RasConnData[1];
 			try
@@ -121,13 +121,13 @@ namespace CyreZo
 				string entire = phoneBookAllUser + phoneBookPrivate;
 				if(entire.Length>0)
 				{
-					KeyValuePairs = Regex.Split(entire, "!!");
-					intexternalvpn=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData.Count;
+					Entries = Regex.Split(entire, "!!");
+					externalVPNCount=GUIFuncLib.DataHandler.CriticalDetails.ExternalVPNAccountsData.Count;
 					
 					// Sized as split pieces, one spare slot and external clients; the piece before the
 					// first section and the trailing slots stay default and are later skipped for
 					// having null names.
-					ConnData = new RasConnData[KeyValuePairs.Length+1+intexternalvpn];//to adding external vpn data in the same array
+					ConnData = new RasConnData[Entries.Length+1+externalVPNCount];//to adding external vpn data in the same array
 					TransformData(ref ConnData,entire);
 				}
 			}
@@ -139,31 +139,31 @@ namespace CyreZo
 		}
 		private void TransformData(ref RasConnData[] ConnData,string input)
 		{
-			string[] KeyValuePairs,tmpConnData;
+			string[] Entries,Lines;
 			int cnt = 0;
-			KeyValuePairs = Regex.Split(input, "!!");
-			foreach(string KeyValuePair in KeyValuePairs)	
+			Entries = Regex.Split(input, "!!");
+			foreach(string Entry in Entries)	
 			{
-				if(KeyValuePair.Length>0)
+				if(Entry.Length>0)
 				{
-					tmpConnData = Regex.Split(KeyValuePair, "\r\n");
-					foreach(string data in tmpConnData)	
+					Lines = Regex.Split(Entry, "\r\n");
+					foreach(string Line in Lines)	
 					{
 						// Any line containing "]" is taken as the entry name, with the bracket
 						// removed.
-						if(data.IndexOf("]")>=0)
+						if(Line.IndexOf("]")>=0)
 						{
-							string ConName = data.Replace("]","");
+							string ConName = Line.Replace("]","");
 							ConnData[cnt].ConnectionName = ConName;													
 						}
-						if(data.IndexOf("DEVICE")>=0)
+						if(Line.IndexOf("DEVICE")>=0)
 						{
-							string DeviceName = data.Replace("DEVICE=","");
+							string DeviceName = Line.Replace("DEVICE=","");
 							ConnData[cnt].DeviceName = DeviceName;
 						}
-						if(data.IndexOf("PhoneNumber")>=0)
+						if(Line.IndexOf("PhoneNumber")>=0)
 						{
-							string PhoneNumber = data.Replace("PhoneNumber=","");
+							string PhoneNumber = Line.Replace("PhoneNumber=","");
 							ConnData[cnt].PhoneNumber = PhoneNumber;
 						}
 						ConnData[cnt].Password="";
