@@ -153,18 +153,15 @@ namespace CyreZo
 						// removed.
 						if(Line.IndexOf("]")>=0)
 						{
-							string ConName = Line.Replace("]","");
-							ConnData[cnt].ConnectionName = ConName;													
+							ConnData[cnt].ConnectionName = Line.Replace("]","");
 						}
 						if(Line.IndexOf("DEVICE")>=0)
 						{
-							string DeviceName = Line.Replace("DEVICE=","");
-							ConnData[cnt].DeviceName = DeviceName;
+							ConnData[cnt].DeviceName = Line.Replace("DEVICE=","");
 						}
 						if(Line.IndexOf("PhoneNumber")>=0)
 						{
-							string PhoneNumber = Line.Replace("PhoneNumber=","");
-							ConnData[cnt].PhoneNumber = PhoneNumber;
+							ConnData[cnt].PhoneNumber = Line.Replace("PhoneNumber=","");
 						}
 						ConnData[cnt].Password="";
 						ConnData[cnt].conType=VPNConnectionType.libras;

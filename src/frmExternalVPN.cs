@@ -81,7 +81,7 @@ namespace CyreZo
 			this.flexInfoArcCaption1.Controls.Add(this.txtVPNExe);
 			this.flexInfoArcCaption1.Controls.Add(this.lblConName);
 			this.flexInfoArcCaption1.Controls.Add(this.txtConnectionName);
-			this.flexInfoArcCaption1.HeaderCaptionImage = ((System.Drawing.Image)(null));
+			this.flexInfoArcCaption1.HeaderCaptionImage = null;
 			this.flexInfoArcCaption1.HeaderCaptionText = null;
 			this.flexInfoArcCaption1.Location = new System.Drawing.Point(8, 8);
 			this.flexInfoArcCaption1.Name = "flexInfoArcCaption1";
@@ -128,8 +128,8 @@ namespace CyreZo
 			this.imgButtonOk.Caption = "";
 			this.imgButtonOk.CaptionAlignment = false;
 			this.imgButtonOk.CaptionAtBottom = false;
-			this.imgButtonOk.ImageOff = ((System.Drawing.Image)(null));
-			this.imgButtonOk.ImageOn = ((System.Drawing.Image)(null));
+			this.imgButtonOk.ImageOff = null;
+			this.imgButtonOk.ImageOn = null;
 			this.imgButtonOk.Location = new System.Drawing.Point(181, 128);
 			this.imgButtonOk.Name = "imgButtonOk";
 			this.imgButtonOk.ShowFocusRect = false;
@@ -143,8 +143,8 @@ namespace CyreZo
 			this.imgButtonExeFilePath.Caption = "";
 			this.imgButtonExeFilePath.CaptionAlignment = false;
 			this.imgButtonExeFilePath.CaptionAtBottom = false;
-			this.imgButtonExeFilePath.ImageOff = ((System.Drawing.Image)(null));
-			this.imgButtonExeFilePath.ImageOn = ((System.Drawing.Image)(null));
+			this.imgButtonExeFilePath.ImageOff = null;
+			this.imgButtonExeFilePath.ImageOn = null;
 			this.imgButtonExeFilePath.Location = new System.Drawing.Point(24, 128);
 			this.imgButtonExeFilePath.Name = "imgButtonExeFilePath";
 			this.imgButtonExeFilePath.ShowFocusRect = false;
@@ -158,8 +158,8 @@ namespace CyreZo
 			this.imgButtonCancel.Caption = "";
 			this.imgButtonCancel.CaptionAlignment = false;
 			this.imgButtonCancel.CaptionAtBottom = false;
-			this.imgButtonCancel.ImageOff = ((System.Drawing.Image)(null));
-			this.imgButtonCancel.ImageOn = ((System.Drawing.Image)(null));
+			this.imgButtonCancel.ImageOff = null;
+			this.imgButtonCancel.ImageOn = null;
 			this.imgButtonCancel.Location = new System.Drawing.Point(288, 128);
 			this.imgButtonCancel.Name = "imgButtonCancel";
 			this.imgButtonCancel.ShowFocusRect = false;

@@ -156,13 +156,13 @@ namespace CyreZo
 			this.zmAdvanceDataGrid1.DisplayLayout.Override.FixedRowIndicator = Infragistics.Win.UltraWinGrid.FixedRowIndicator.None;
 			this.zmAdvanceDataGrid1.DisplayLayout.Override.RowSelectors = Infragistics.Win.DefaultableBoolean.False;
 			this.zmAdvanceDataGrid1.DisplayLayout.Override.RowSizing = Infragistics.Win.UltraWinGrid.RowSizing.Fixed;
-			appearance1.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(192)), ((System.Byte)(255)), ((System.Byte)(255)));
+			appearance1.BackColor = System.Drawing.Color.FromArgb(192, 255, 255);
 			this.zmAdvanceDataGrid1.DisplayLayout.Override.SelectedRowAppearance = appearance1;
 			this.zmAdvanceDataGrid1.DisplayLayout.Override.SelectTypeCell = Infragistics.Win.UltraWinGrid.SelectType.None;
 			this.zmAdvanceDataGrid1.DisplayLayout.Override.SelectTypeCol = Infragistics.Win.UltraWinGrid.SelectType.None;
 			this.zmAdvanceDataGrid1.DisplayLayout.Override.SelectTypeGroupByRow = Infragistics.Win.UltraWinGrid.SelectType.None;
 			this.zmAdvanceDataGrid1.DisplayLayout.Override.SelectTypeRow = Infragistics.Win.UltraWinGrid.SelectType.Single;
-			this.zmAdvanceDataGrid1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.zmAdvanceDataGrid1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			this.zmAdvanceDataGrid1.Location = new System.Drawing.Point(9, 8);
 			this.zmAdvanceDataGrid1.Name = "zmAdvanceDataGrid1";
 			this.zmAdvanceDataGrid1.Size = new System.Drawing.Size(476, 344);
