@@ -128,8 +128,6 @@ namespace CyreZo
 			{
 				logHandler.Log(ex,"CyreZo");
 			}
-			finally
-			{}
 		}
 
 		public void UnloadMenus()
